@@ -1,0 +1,16 @@
+/*
+ * The document interface that Documents.Open returns. It carries the members of _Document and
+ * shares its Guid.
+ */
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Interop.Word
+{
+	[ComImport]
+	[Guid("0002096B-0000-0000-C000-000000000046")]
+	[TypeIdentifier]
+	public interface Document : _Document
+	{
+	}
+}
