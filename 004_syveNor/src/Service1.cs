@@ -404,7 +404,7 @@ namespace syveNor
         {
             var assembly = System.Reflection.Assembly.GetExecutingAssembly();
             var version = assembly.GetName().Version;
-            string path = AppDomain.CurrentDomain.BaseDirectory + @"syveNor-v" + version + ".txt";
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "syveNor-v" + version + ".txt");
             using (StreamWriter writer = new StreamWriter(path, true))
             {
                 writer.WriteLine(string.Format(text, DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss tt")));
