@@ -21,7 +21,7 @@ namespace welsaVel
         }
 
         [Fact]
-        public void ReadsTheListedServicesFileOnSchedule()
+        public void StartSchedulesTheCheckThatReadsTheServicesFile()
         {
             string servicesFile = Path.GetTempFileName();
             File.WriteAllText(servicesFile, "syveNor,C:\\Evidence,1\n");
