@@ -33,18 +33,26 @@ namespace alreBex
             };
             start.EnvironmentVariables["PATH"] = Stubs + ":" + Environment.GetEnvironmentVariable("PATH");
             start.EnvironmentVariables["ALREBEX_DEVICE_LIST"] = deviceList;
-            List<string> lines = new List<string>();
-            using (Process process = Process.Start(start))
+            for (int attempt = 1; ; attempt++)
             {
-                while (lines.Count < types.Length)
+                List<string> lines = new List<string>();
+                using (Process process = Process.Start(start))
                 {
-                    string line = process.StandardOutput.ReadLine();
-                    if (line == null) break;
-                    if (line.Length > 0) lines.Add(line);
+                    while (lines.Count < types.Length)
+                    {
+                        string line = process.StandardOutput.ReadLine();
+                        if (line == null) break;
+                        if (line.Length > 0) lines.Add(line);
+                    }
+                    // Xvfb now and then refuses the display to one of several WinForms processes
+                    // started at once, and that one exits at the start: start it again.
+                    if (lines.Count < types.Length && attempt < 3)
+                        continue;
+                    if (!process.HasExited)
+                        process.Kill();
                 }
-                process.Kill();
+                return lines;
             }
-            return lines;
         }
 
         [Fact]

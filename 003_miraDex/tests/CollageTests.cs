@@ -40,16 +40,24 @@ namespace miraDex
                 RedirectStandardOutput = true,
                 UseShellExecute = false
             };
-            StringBuilder output = new StringBuilder();
-            using (Process process = Process.Start(start))
+            for (int attempt = 1; ; attempt++)
             {
-                process.OutputDataReceived += (sender, line) => { lock (output) output.AppendLine(line.Data); };
-                process.BeginOutputReadLine();
-                for (int wait = 0; wait < 300 && !done(output.ToString()); wait++)
-                    Thread.Sleep(100);
-                process.Kill();
+                StringBuilder output = new StringBuilder();
+                using (Process process = Process.Start(start))
+                {
+                    process.OutputDataReceived += (sender, line) => { lock (output) output.AppendLine(line.Data); };
+                    process.BeginOutputReadLine();
+                    for (int wait = 0; wait < 300 && !done(output.ToString()) && !process.HasExited; wait++)
+                        Thread.Sleep(100);
+                    // Xvfb now and then refuses the display to one of several WinForms processes
+                    // started at once, and that one exits at the start: start it again.
+                    if (process.HasExited && attempt < 3)
+                        continue;
+                    if (!process.HasExited)
+                        process.Kill();
+                }
+                return output.ToString();
             }
-            return output.ToString();
         }
 
         private string Log()
