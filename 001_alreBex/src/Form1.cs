@@ -31,6 +31,7 @@ namespace alreBex
         private TimeSpan debounceTime = TimeSpan.FromSeconds(5);
         private string CentralizedAppLogPath = string.Empty;
         private SemaphoreSlim _semaphore = new SemaphoreSlim(1, 1);
+        private object _logFileLock = new object();
         private IContainer components = null;
 
         public Form1()
@@ -144,12 +145,12 @@ namespace alreBex
             try
             {
                 string result = RunPowerShellCommand("Get-PnpDevice -Class Mouse | Where-Object { $_.Status -eq 'OK' }");
-                allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Mouse connected" : "Mouse not connected");
+                lock (allMessages) allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Mouse connected" : "Mouse not connected");
             }
             catch (Exception ex)
             {
                 WriteToFile("Mouse Error: " + ex.Message);
-                allMessages.AppendLine("Mouse error: " + ex.Message);
+                lock (allMessages) allMessages.AppendLine("Mouse error: " + ex.Message);
             }
         }
 
@@ -158,12 +159,12 @@ namespace alreBex
             try
             {
                 string result = RunPowerShellCommand("Get-PnpDevice -Class Keyboard | Where-Object { $_.Status -eq 'OK' }");
-                allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Keyboard connected" : "Keyboard not connected");
+                lock (allMessages) allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Keyboard connected" : "Keyboard not connected");
             }
             catch (Exception ex)
             {
                 WriteToFile("Keyboard Error: " + ex.Message);
-                allMessages.AppendLine("Keyboard error: " + ex.Message);
+                lock (allMessages) allMessages.AppendLine("Keyboard error: " + ex.Message);
             }
         }
 
@@ -172,12 +173,12 @@ namespace alreBex
             try
             {
                 string result = RunPowerShellCommand("Get-PnpDevice -Class AudioEndpoint | Where-Object { $_.Status -eq 'OK' -and $_.FriendlyName -notmatch 'Microphone' }");
-                allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Speaker connected" : "Speaker not connected");
+                lock (allMessages) allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Speaker connected" : "Speaker not connected");
             }
             catch (Exception ex)
             {
                 WriteToFile("Speaker Error: " + ex.Message);
-                allMessages.AppendLine("Speaker error: " + ex.Message);
+                lock (allMessages) allMessages.AppendLine("Speaker error: " + ex.Message);
             }
         }
 
@@ -186,12 +187,12 @@ namespace alreBex
             try
             {
                 string result = RunPowerShellCommand("Get-PnpDevice -Class AudioEndpoint | Where-Object { $_.Status -eq 'OK' -and $_.FriendlyName -match 'Microphone|Headset' }");
-                allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Microphone connected" : "Microphone not connected");
+                lock (allMessages) allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Microphone connected" : "Microphone not connected");
             }
             catch (Exception ex)
             {
                 WriteToFile("Microphone Error: " + ex.Message);
-                allMessages.AppendLine("Microphone error: " + ex.Message);
+                lock (allMessages) allMessages.AppendLine("Microphone error: " + ex.Message);
             }
         }
 
@@ -204,12 +205,12 @@ namespace alreBex
                     "  Where-Object { $_.Name -match 'Camera|Webcam' -and $_.Status -eq 'OK' }"
                 );
 
-                allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Webcam connected" : "Webcam not connected");
+                lock (allMessages) allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Webcam connected" : "Webcam not connected");
             }
             catch (Exception ex)
             {
                 WriteToFile("Webcam Error: " + ex.Message);
-                allMessages.AppendLine("Webcam error: " + ex.Message);
+                lock (allMessages) allMessages.AppendLine("Webcam error: " + ex.Message);
             }
         }
 
@@ -218,12 +219,12 @@ namespace alreBex
             try
             {
                 string result = RunPowerShellCommand("Get-PnpDevice -Class Printer | Where-Object { $_.Status -eq 'OK' }");
-                allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Printer connected" : "Printer not connected");
+                lock (allMessages) allMessages.AppendLine(!string.IsNullOrWhiteSpace(result) ? "Printer connected" : "Printer not connected");
             }
             catch (Exception ex)
             {
                 WriteToFile("Printer Error: " + ex.Message);
-                allMessages.AppendLine("Printer error: " + ex.Message);
+                lock (allMessages) allMessages.AppendLine("Printer error: " + ex.Message);
             }
         }
 
@@ -238,6 +239,7 @@ namespace alreBex
             try
             {
                 string path = Path.Combine(CentralizedAppLogPath, "alreBex-" + "v" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version + ".txt");
+                lock (_logFileLock)
                 using (StreamWriter writer = new StreamWriter(path, true))
                 {
                     writer.WriteLine($"{DateTime.Now:dd/MM/yyyy hh:mm:ss tt} - {text}");
