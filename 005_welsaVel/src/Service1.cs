@@ -20,7 +20,7 @@ namespace welsaVel
         protected override void OnStart(string[] args)
         {
             ServiceStartintervalMinutes = Convert.ToInt32(args[0]);
-            ServiceFileNamePath = (args[1]);
+            ServiceFileNamePath = args[1];
 
             WriteToFile("welsaVel Start interval time:  ServiceStartintervalMinutes " + ServiceStartintervalMinutes.ToString());
 
@@ -127,10 +127,10 @@ namespace welsaVel
                 Schedular = new Timer(new TimerCallback(SchedularCallback));
                 DateTime scheduledTime = DateTime.MinValue;
 
-                scheduledTime = DateTime.Now.AddMinutes(Convert.ToInt32(this.ServiceStartintervalMinutes));
+                scheduledTime = DateTime.Now.AddMinutes(this.ServiceStartintervalMinutes);
                 if (DateTime.Now > scheduledTime)
                 {
-                    scheduledTime = scheduledTime.AddMinutes(Convert.ToInt32(this.ServiceStartintervalMinutes));
+                    scheduledTime = scheduledTime.AddMinutes(this.ServiceStartintervalMinutes);
                 }
 
                 TimeSpan timeSpan = scheduledTime.Subtract(DateTime.Now);
