@@ -268,9 +268,8 @@ namespace syveNor
         {
             try
             {
-                SQLiteCommand cmd = new SQLiteCommand();
                 string _sql = "delete from EvidenceStorage where UserId=@UserId";
-                int intReturn = InsertUpdateExecuteNonQuery(_sql, new SQLiteParameter("@UserId", UserId ?? string.Empty));
+                InsertUpdateExecuteNonQuery(_sql, new SQLiteParameter("@UserId", UserId ?? string.Empty));
 
             }
             catch (Exception ex)
