@@ -45,16 +45,16 @@ namespace miraDex
                 var imagePaths = MultipleImagePaths.Contains(',') ? MultipleImagePaths.Split(',') : new string[] { MultipleImagePaths };
                 var collageOutputPath = Path.Combine(OutputPath, String.Format("{0:yyyyMMddHHmmssfff}.png", DateTime.Now));
 
-                int maxImagesPerCollage = 4;
+                int maxImagesPerRow = 4;
                 int sep = 10; // Separator between images.
 
                 // Get Parameters
                 int imgCounts = imagePaths.Length;
-                if (imgCounts <= maxImagesPerCollage)
-                    maxImagesPerCollage = imgCounts;
+                if (imgCounts <= maxImagesPerRow)
+                    maxImagesPerRow = imgCounts;
 
                 // Calculate columns, rows
-                int rows = (int)Math.Ceiling(imgCounts / Convert.ToDecimal(maxImagesPerCollage));
+                int rows = (int)Math.Ceiling(imgCounts / Convert.ToDecimal(maxImagesPerRow));
 
                 if (!File.Exists(imagePaths[0]))
                 {
@@ -70,7 +70,7 @@ namespace miraDex
                     int imageHeight = firstImg.Height;
 
                     //Create collage
-                    int collageWidth = (maxImagesPerCollage * imageWidth) + ((maxImagesPerCollage + 1) * sep);
+                    int collageWidth = (maxImagesPerRow * imageWidth) + ((maxImagesPerRow + 1) * sep);
                     int collageHeight = (rows * imageHeight) + ((rows + 1) * sep);
 
                     using (var bmpCollage = new Bitmap(collageWidth, collageHeight))
@@ -98,7 +98,7 @@ namespace miraDex
                                     posX += imageWidth + sep;
 
                                     //Line break
-                                    if ((i + 1) % maxImagesPerCollage == 0)
+                                    if ((i + 1) % maxImagesPerRow == 0)
                                     {
                                         posX = sep;
                                         posY += imageHeight + sep; //add other rows
