@@ -238,7 +238,7 @@ namespace alreBex
         {
             try
             {
-                string path = Path.Combine(CentralizedAppLogPath, "alreBex-" + "v" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version + ".txt");
+                string path = Path.Combine(CentralizedAppLogPath, "alreBex-v" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version + ".txt");
                 lock (_logFileLock)
                 using (StreamWriter writer = new StreamWriter(path, true))
                 {
